@@ -13,11 +13,11 @@ namespace SelvaVel
 
         System.Timers.Timer tickerChange;
 
-        DeviceMemory _memory;
+        Model.DeviceMemory _memory;
         UHFAPI_NET.UHFAPI_NET _R900APP;
         public DOTR900()
         {
-            _memory = new DeviceMemory();
+            _memory = new Model.DeviceMemory();
             tickerChange = new System.Timers.Timer();
 
             // The reader's EPC event feeds the tag memory from construction on, before Open is
@@ -38,7 +38,7 @@ namespace SelvaVel
                 return _R900APP;
             }
         }
-        public DeviceMemory Memory
+        public Model.DeviceMemory Memory
         {
             get { return _memory; }
         }

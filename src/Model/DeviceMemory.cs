@@ -53,9 +53,9 @@ namespace SelvaVel.Model
             // throws here.
             if (tagread.Trim().Length == 0) return;
 
-            // Ids compare exactly after the new tag's id is trimmed, so " A1 " read twice forms
-            // one entry only if the raw text matches a stored trimmed id.
-            _lastTag = FindTag(tagread);
+            // Ids are stored trimmed and the read is looked up trimmed, so "A1" and " A1 " are one
+            // entry.
+            _lastTag = FindTag(tagread.Trim());
             if(_lastTag == null)
             {
                 _lastTag = NewTag(tagread);

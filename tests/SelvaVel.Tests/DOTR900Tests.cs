@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using SelvaVel;
 using Xunit;
 
 // Every reader test sets UHFAPI_FIELD, which the whole process shares.
