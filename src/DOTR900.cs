@@ -15,6 +15,7 @@ namespace SelvaVel
 
         Model.DeviceMemory _memory;
         UHFAPI_NET.UHFAPI_NET _R900APP;
+        Boolean _localHandlersConfigured;
         public DOTR900()
         {
             _memory = new Model.DeviceMemory();
@@ -49,8 +50,7 @@ namespace SelvaVel
             Link();
             if (R900APP.UHFAPI_Open())
             {
-                // Each successful Open subscribes these handlers again, so repeated opens make
-                // each handler run once per open.
+                // The first successful Open subscribes these handlers; later opens keep them.
                 ConfigLocalHandlers();
                 return true;
             }
@@ -132,6 +132,8 @@ namespace SelvaVel
         }
         private void ConfigLocalHandlers()
         {
+            if (_localHandlersConfigured) return;
+            _localHandlersConfigured = true;
             R900APP.evtR900TriggerEvent += new UHFAPI_NET.UHFAPI_NET.R900TriggerHandler(this.R900TriggerHandler);
             R900APP.evtCmdBegin += new UHFAPI_NET.UHFAPI_NET.BeginEventDispacher(R900CommandBegin);
             R900APP.evtCmdEnd += new UHFAPI_NET.UHFAPI_NET.EndEventDispacher(R900CommandEnd);
