@@ -90,23 +90,23 @@ namespace SelvaVel
         public void StartTickerChange() { tickerChange.Enabled = true; }
         public void StopTickerChange() { tickerChange.Enabled = false; }
 
-        private ProcessReadEventHandler _changedEventHandger;
-        private ProcessReadEventHandler _tickChangedEventHandger;
+        private ProcessReadEventHandler _changedEventHandler;
+        private ProcessReadEventHandler _tickChangedEventHandler;
 
         public event ProcessReadEventHandler Changed
         {
-            add { _changedEventHandger += value; }
-            remove { _changedEventHandger -= value; }
+            add { _changedEventHandler += value; }
+            remove { _changedEventHandler -= value; }
         }
         public event ProcessReadEventHandler TickChanged
         {
-            add { _tickChangedEventHandger += value; }
-            remove { _tickChangedEventHandger -= value; }
+            add { _tickChangedEventHandler += value; }
+            remove { _tickChangedEventHandler -= value; }
         }
         private void OnChanged()
         {
-            if (_changedEventHandger != null)
-                _changedEventHandger();
+            if (_changedEventHandler != null)
+                _changedEventHandler();
         }
 
         /// <summary>
@@ -114,8 +114,8 @@ namespace SelvaVel
         /// </summary>
         private void OnTickChanged(object source, System.Timers.ElapsedEventArgs e)
         {
-            if (_tickChangedEventHandger != null)
-                _tickChangedEventHandger();
+            if (_tickChangedEventHandler != null)
+                _tickChangedEventHandler();
         }
 
         private UHFAPI_NET.UHFAPI_NET.structTAG_OP_PARAM InventoryParameter(Boolean continuous = false)
