@@ -122,7 +122,7 @@ namespace SelvaVel
         {
             UHFAPI_NET.UHFAPI_NET.structTAG_OP_PARAM tag_options = new UHFAPI_NET.UHFAPI_NET.structTAG_OP_PARAM();
             // single_tag is 1 for a one-shot read and 0 for continuous reads.
-            tag_options.single_tag = continuous == true ? 0 : 1;
+            tag_options.single_tag = continuous ? 0 : 1;
             tag_options.QuerySelected = 0;
             tag_options.timeout = 0;
 

@@ -1,5 +1,3 @@
-using SelvaVel.Model;
-
 namespace SelvaVel
 {
     /// <summary>
